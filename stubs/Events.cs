@@ -1,0 +1,20 @@
+// Stand-in for UnityEngine.Events: not the real engine, only the listener calls this project uses.
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    public class UnityEvent<T0>
+    {
+        private readonly List<UnityAction<T0>> _listeners = new List<UnityAction<T0>>();
+
+        public void AddListener(UnityAction<T0> call) => _listeners.Add(call);
+        public void RemoveListener(UnityAction<T0> call) => _listeners.Remove(call);
+
+        public void Invoke(T0 arg0)
+        {
+            foreach (var listener in _listeners.ToArray()) listener(arg0);
+        }
+    }
+}
