@@ -78,17 +78,17 @@ Step("Chalices 1 to 5 in order", $"{Heard()}, fires burning: {Burning(chaliceFir
 foreach (var candle in candles) candle.gameObject.SendMessage("OnTriggerEnter", lighter);
 Step("Lighter into each candle", $"candles burning: {Burning(candleFires)}, all-lit particle playing: {allLit.isPlaying}");
 
+var red = books[4].GetComponent<Rigidbody>();
 var wrongOrder = new[] { 0, 1, 2, 4, 3 };
 for (var i = 0; i < 5; i++) Seat(shelfSockets[i], books[wrongOrder[i]]);
 Step("Books seated Yellow, Blue, Green, Red, Brown", $"{Heard()}, shelf object active: {shelfObject.activeSelf}, " +
-    $"Red kinematic: {books[4].GetComponent<Rigidbody>().isKinematic}, mode: {books[4].GetComponent<Rigidbody>().collisionDetectionMode}");
+    $"Red kinematic: {red.isKinematic}, mode: {red.collisionDetectionMode}");
 foreach (var socket in shelfSockets.Skip(3))
 {
     var taken = socket.firstInteractableSelected;
     socket.EndManualInteraction();
     taken.transform.GetComponent<ApplyPhysics>().EnablePhysics();
 }
-var red = books[4].GetComponent<Rigidbody>();
 Step("Red and Brown taken out", $"Red kinematic: {red.isKinematic}, gravity: {red.useGravity}, mode: {red.collisionDetectionMode}");
 Seat(shelfSockets[3], books[3]);
 Seat(shelfSockets[4], books[4]);
