@@ -40,8 +40,8 @@ public class firePuzzle : MonoBehaviour
     // Shared state across all firePuzzle instances in the scene
     private static readonly HashSet<firePuzzle> s_all = new HashSet<firePuzzle>();
     /// <summary>
-    /// Static state persists across scene loads; s_solved is never reset, so a reloaded scene
-    /// starts already solved.
+    /// Static state persists across scene loads, so the first chalice of a newly loaded set
+    /// starts the puzzle over in Awake.
     /// </summary>
     private static int s_expectedIndex = 1;
     private static firePuzzle s_controller;
@@ -51,6 +51,13 @@ public class firePuzzle : MonoBehaviour
 
     private void Awake()
     {
+        // The first chalice of a newly loaded set starts the puzzle over.
+        if (s_all.Count == 0)
+        {
+            s_expectedIndex = 1;
+            s_solved = false;
+        }
+
         if (fire == null)
             fire = GetComponentInChildren<ParticleSystem>(true);
 
@@ -69,6 +76,13 @@ public class firePuzzle : MonoBehaviour
 
     private void OnDisable()
     {
+        // A pending reset's coroutine stops with the controller, so the reset is done at once.
+        if (s_controller == this && s_resetPending)
+        {
+            StopCoroutine(s_resetCoroutine);
+            ResetRoutine(0f).MoveNext();
+        }
+
         s_all.Remove(this);
         if (s_controller == this) s_controller = null;
         RefreshControllerReference();
@@ -210,8 +224,8 @@ public class firePuzzle : MonoBehaviour
         if (s_resetCoroutine != null)
             s_controller.StopCoroutine(s_resetCoroutine);
 
-        // The coroutine runs on the controller; if that chalice is disabled before it ends, the
-        // reset never completes and s_resetPending blocks all further lighting.
+        // The coroutine runs on the controller; if that chalice is disabled before it ends,
+        // OnDisable does the reset.
         s_resetCoroutine = s_controller.StartCoroutine(ResetRoutine(s_controller.wrongOrderResetDelay));
     }
 

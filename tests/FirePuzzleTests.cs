@@ -4,37 +4,67 @@ using Xunit;
 
 public class FirePuzzleTests : SceneTest
 {
-    // firePuzzle's solved state lasts the whole play session, so this one test is the only one to solve it.
+    private readonly Collider _lighter = Lighter();
+    private readonly AudioClip _wrong = new AudioClip("wrong"), _success = new AudioClip("success");
+    private GameObject _door;
+    private AudioSource _audio;
+    private ParticleSystem[] _fires;
+    private GameObject[] _chalices;
+
+    // Loads five chalices; the first holds the door, the audio and a 1 s reset delay.
+    private void Room()
+    {
+        _door = new GameObject("Door");
+        _audio = Engine.Spawn<AudioSource>("Audio");
+        _fires = Enumerable.Range(1, 5).Select(i => Engine.Spawn<ParticleSystem>($"Fire{i}")).ToArray();
+        _chalices = Enumerable.Range(1, 5).Select(i => Engine.Spawn<firePuzzle>($"Chalice{i}", i == 1
+            ? new (string, object)[] { ("orderIndex", i), ("fire", _fires[i - 1]), ("doorToDisable", _door), ("audioSource", _audio),
+                ("wrongOrderClip", _wrong), ("successClip", _success), ("wrongOrderResetDelay", 1f) }
+            : new (string, object)[] { ("orderIndex", i), ("fire", _fires[i - 1]) }).gameObject).ToArray();
+    }
+
+    private void Light(params int[] indexes)
+    {
+        foreach (var index in indexes) _chalices[index - 1].SendMessage("OnTriggerEnter", _lighter);
+    }
+
     [Fact]
     public void ChalicesLitInOrderOpenTheDoorAfterAWrongOneResets()
     {
-        var lighter = Lighter();
-        var door = new GameObject("Door");
-        var audio = Engine.Spawn<AudioSource>("Audio");
-        AudioClip wrong = new AudioClip("wrong"), success = new AudioClip("success");
-        var fires = Enumerable.Range(1, 5).Select(i => Engine.Spawn<ParticleSystem>($"Fire{i}")).ToArray();
-        var chalices = Enumerable.Range(1, 5).Select(i => Engine.Spawn<firePuzzle>($"Chalice{i}", i == 1
-            ? new (string, object)[] { ("orderIndex", i), ("fire", fires[i - 1]), ("doorToDisable", door), ("audioSource", audio),
-                ("wrongOrderClip", wrong), ("successClip", success), ("wrongOrderResetDelay", 1f) }
-            : new (string, object)[] { ("orderIndex", i), ("fire", fires[i - 1]) }).gameObject).ToArray();
-        void Light(int index) => chalices[index - 1].SendMessage("OnTriggerEnter", lighter);
-
-        Light(1);
-        Light(3);
-        Assert.Equal(new[] { wrong }, audio.playedClips);
-        Assert.False(fires[2].isPlaying);
+        Room();
+        Light(1, 3);
+        Assert.Equal(new[] { _wrong }, _audio.playedClips);
+        Assert.False(_fires[2].isPlaying);
 
         Light(2);
         Engine.Run(0.5f);
-        Assert.False(fires[1].isPlaying); // blocked until the reset
-        Assert.True(fires[0].isPlaying);
+        Assert.False(_fires[1].isPlaying); // blocked until the reset
+        Assert.True(_fires[0].isPlaying);
 
         Engine.Run(0.6f);
-        Assert.DoesNotContain(fires, f => f.isPlaying || f.gameObject.activeSelf);
+        Assert.DoesNotContain(_fires, f => f.isPlaying || f.gameObject.activeSelf);
 
-        for (var i = 1; i <= 5; i++) Light(i);
-        Assert.All(fires, f => Assert.True(f.isPlaying));
-        Assert.Equal(new[] { wrong, success }, audio.playedClips);
-        Assert.False(door.activeSelf);
+        Light(1, 2, 3, 4, 5);
+        Assert.All(_fires, f => Assert.True(f.isPlaying));
+        Assert.Equal(new[] { _wrong, _success }, _audio.playedClips);
+        Assert.False(_door.activeSelf);
+    }
+
+    // The shared state is static: a reloaded scene starts over, and a reset pending on the
+    // controller is done when that chalice is disabled during the delay.
+    [Fact]
+    public void AReloadedSceneAndADisabledControllerLeaveThePuzzleSolvable()
+    {
+        Room();
+        Light(1, 2, 3, 4, 5);
+        Application.Quit();
+
+        Room();
+        Light(1, 3);
+        _chalices[0].SetActive(false);
+        Assert.DoesNotContain(_fires, f => f.isPlaying);
+        _chalices[0].SetActive(true);
+        Light(1, 2, 3, 4, 5);
+        Assert.False(_door.activeSelf);
     }
 }
