@@ -32,6 +32,9 @@ public class candle : MonoBehaviour
 
     private void Awake()
     {
+        // The flag outlives a scene, so the first candle of a newly loaded set clears it.
+        if (s_allCandles.Count == 0) s_allLitTriggered = false;
+
         if (fire == null)
             fire = GetComponentInChildren<ParticleSystem>(true);
 
@@ -135,8 +138,7 @@ public class candle : MonoBehaviour
         // A requiredCandles of 0 or less still needs one lit candle.
         if (litCount < Mathf.Max(1, owner.requiredCandles)) return;
 
-        // The static flag is never cleared, so with once-only on the effect fires a single time
-        // per play session, even across scene reloads.
+        // With once-only on, the effect fires a single time per loaded set of candles.
         if (s_allLitTriggered && owner.triggerAllLitOnlyOnce) return;
         s_allLitTriggered = true;
 

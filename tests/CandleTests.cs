@@ -15,11 +15,15 @@ public class CandleTests : SceneTest
 
     private static bool Lit(ParticleSystem fire) => fire.isPlaying && fire.gameObject.activeSelf;
 
+    // Five candles, the first holding the all-lit particle.
+    private static (GameObject candle, ParticleSystem fire)[] Candles(ParticleSystem allLit) =>
+        new[] { Candle(("allLitParticle", allLit)) }.Concat(Enumerable.Range(0, 4).Select(_ => Candle())).ToArray();
+
     [Fact]
-    public void AllLitParticlePlaysOnceRequiredCandlesAreLit()
+    public void AllLitParticlePlaysOnceRequiredCandlesAreLitInEachLoadedScene()
     {
         var allLit = Engine.Spawn<ParticleSystem>("All lit");
-        var candles = new[] { Candle(("allLitParticle", allLit)) }.Concat(Enumerable.Range(0, 4).Select(_ => Candle())).ToArray();
+        var candles = Candles(allLit);
         Assert.DoesNotContain(candles, c => c.fire.isPlaying || c.fire.gameObject.activeSelf);
 
         foreach (var (candle, fire) in candles.Take(4))
@@ -31,6 +35,11 @@ public class CandleTests : SceneTest
 
         candles[4].candle.SendMessage("OnTriggerEnter", _lighter);
         Assert.True(allLit.isPlaying);
+
+        Application.Quit();
+        var reloaded = Engine.Spawn<ParticleSystem>("All lit");
+        foreach (var (candle, _) in Candles(reloaded)) candle.SendMessage("OnTriggerEnter", _lighter);
+        Assert.True(reloaded.isPlaying);
     }
 
     [Fact]
