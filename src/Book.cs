@@ -81,8 +81,8 @@ public class book : MonoBehaviour
     /// Both enter and exit re-run the check, so removing a book is seen too; the overloads let one
     /// name serve both event types.
     /// </summary>
-    private void OnSocketChanged(UnityEngine.XR.Interaction.Toolkit.SelectEnterEventArgs t) => Evaluate();
-    private void OnSocketChanged(UnityEngine.XR.Interaction.Toolkit.SelectExitEventArgs t) => Evaluate();
+    private void OnSocketChanged(UnityEngine.XR.Interaction.Toolkit.SelectEnterEventArgs args) => Evaluate();
+    private void OnSocketChanged(UnityEngine.XR.Interaction.Toolkit.SelectExitEventArgs args) => Evaluate();
 
     private void Evaluate()
     {

@@ -71,8 +71,8 @@ public class hat : MonoBehaviour
         }
     }
 
-    private void OnSocketSelectionChanged(UnityEngine.XR.Interaction.Toolkit.SelectEnterEventArgs t) => Evaluate();
-    private void OnSocketSelectionChanged(UnityEngine.XR.Interaction.Toolkit.SelectExitEventArgs t) => Evaluate();
+    private void OnSocketSelectionChanged(UnityEngine.XR.Interaction.Toolkit.SelectEnterEventArgs args) => Evaluate();
+    private void OnSocketSelectionChanged(UnityEngine.XR.Interaction.Toolkit.SelectExitEventArgs args) => Evaluate();
 
     private void Evaluate()
     {
